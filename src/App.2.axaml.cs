@@ -20,26 +20,6 @@ namespace VSPaintMVVM
 {
     public partial class App : Application
     {
-        public override void Initialize()
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-
-        public override void OnFrameworkInitializationCompleted()
-        {
-            // A window is created only under the classic desktop lifetime.
-            if (ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
-            {
-
-                desktop.MainWindow = new MainWindow
-                {
-                    DataContext = new MainWindowViewModel(),
-                };
-            }
-
-            base.OnFrameworkInitializationCompleted();
-        }
-
         /// <summary>
         /// Builds the square 40×40 button theme in code; the padding and most colours come from
         /// dynamic resources that must exist.

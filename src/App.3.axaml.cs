@@ -11,27 +11,6 @@ namespace VSPaintMVVM;
 
 public partial class App : Application
 {
-    public override void Initialize()
-    {
-        AvaloniaXamlLoader.Load(this);
-    }
-
-    public override void OnFrameworkInitializationCompleted()
-    {
-        // Only a classic desktop lifetime gets a main window.
-        if (ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
-        {
-            // Avoid duplicate validations from both Avalonia and the CommunityToolkit. 
-            // More info: https://docs.avaloniaui.net/docs/guides/development-guides/data-validation#manage-validationplugins
-            DisableAvaloniaDataAnnotationValidation();
-            // The relative image path resolves against the working directory, not the executable's
-            // folder.
-            desktop.MainWindow = new MainWindow("./StartingImages/Fill_In_Outline.png", 640, 480)
-            {
-            };
-        }
-    }
-
     private void DisableAvaloniaDataAnnotationValidation()
     {
         // Get an array of plugins to remove

@@ -16,11 +16,6 @@ namespace VSPaintMVVM
 {
     public partial class App : Application
     {
-        public override void Initialize()
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-
         /// <summary>
         /// Builds the visual tree for one MenuItem. Values are set at template priority so styles
         /// on the item can still override them.

@@ -5,16 +5,25 @@ using Avalonia.Markup.Xaml;
 using System.Linq;
 using System.Threading.Tasks;
 using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
+using Avalonia.Styling;
 using VSPaintMVVM.ViewModels;
 using VSPaintMVVM.Views;
 
 namespace VSPaintMVVM
 {
-    public class App : Application
+    public partial class App : Application
     {
         public override void Initialize()
         {
             AvaloniaXamlLoader.Load(this);
+
+            // The code-built Button theme dresses the main window's action buttons; the code-built
+            // MenuItem template (opening to the right) is worn by the items inside a top-level item.
+            Resources["ActionButtonTheme"] = CreateButtonTheme();
+            var subMenuItems = new Style(x => x.OfType<MenuItem>().Child().OfType<MenuItem>());
+            subMenuItems.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateMenuItemTemplate()));
+            Styles.Add(subMenuItems);
         }
 
         /// <summary>
@@ -27,7 +36,7 @@ namespace VSPaintMVVM
             {
                 // Line below is needed to remove Avalonia data validation.
                 // Without this line you will get duplicate validations from both Avalonia and CT
-                BindingPlugins.DataValidators.RemoveAt(0);
+                DisableAvaloniaDataAnnotationValidation();
 
                 var splashScreenContext = new SplashScreenViewModel();
                 var splashScreen = new SplashScreen

@@ -23,7 +23,7 @@ namespace VSPaintMVVM
 
             // Parts UIs
             if (data is BodyViewModel)
-                return new Views.Parts.Body();
+                return new Views.Parts.Body.Body();
 
             if (data is FooterViewModel)
                 return new Views.Parts.Footer();
@@ -38,7 +38,7 @@ namespace VSPaintMVVM
                 return new Views.Parts.Body.SizeGrading();
             
             if (data is Content)
-                return new Views.Parts.Body.Content();
+                return new Views.Parts.Body.Content.Content();
 
             // Sub-windows
             if (data is ViewModels.Windows.IntroductionWindowViewModel)

@@ -8,6 +8,7 @@ using Avalonia.Controls.Presenters;
 using Avalonia.Media;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using VSPaintMVVM.Helpers;
 using VSPaintMVVM.ViewModels;
 using VSPaintMVVM.ViewModels.Windows;
 
@@ -28,9 +29,37 @@ namespace VSPaintMVVM.Views
             HorizontalSearchMenuButton.AddHandler(Button.ClickEvent, ButtonClicked);
             VerticalSearchMenuButton.AddHandler(Button.ClickEvent, ButtonClicked);
             
-            MainWindowLauncherViewModel.ContextMainWindow = (MainWindowViewModel?)DataContext;
+            Activated += MainWindowLauncherViewModel.WindowFocused;
+            Deactivated += MainWindowLauncherViewModel.WindowDefocused;
             MainWindowLauncherViewModel.OnWindowFocused += Window_OnFocused;
             MainWindowLauncherViewModel.OnWindowDefocused += Window_OnDefocused;
+        }
+
+        /// <summary>
+        /// The caller's initializer sets DataContext after the constructor, so the main view model is
+        /// known only here.
+        /// </summary>
+        protected override void OnDataContextChanged(EventArgs e)
+        {
+            base.OnDataContextChanged(e);
+            MainWindowLauncherViewModel.ContextMainWindow = (MainWindowViewModel?)DataContext;
+            if (DataContext is MainWindowViewModel context)
+                context.HorizontalSearchDLCView = HorizontalSearchDLCView;
+        }
+
+        /// <summary>
+        /// On the first start the intro window opens over the main window once it shows.
+        /// </summary>
+        protected override void OnOpened(EventArgs e)
+        {
+            base.OnOpened(e);
+            if (DataContext is not MainWindowViewModel { IsWelcomeWindowVisible: true })
+                return;
+            var introContext = new IntroductionWindowViewModel();
+            var intro = (Window)new ViewLocator().Build(introContext)!;
+            intro.DataContext = introContext;
+            intro.Show(this);
+            introContext.StartWindowActivationAttemptingCoroutine(intro);
         }
 
         private void ButtonClicked(object? sender, RoutedEventArgs e)

@@ -6,6 +6,7 @@ using Avalonia.Data;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 using Avalonia.Threading;
+using VSPaintMVVM.Helpers;
 using VSPaintMVVM.ViewModels.Windows;
 
 namespace VSPaintMVVM.Views.Windows

@@ -2,7 +2,6 @@ using System.Net.Http;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
-using VSPaintMVVM.ViewModels.Parts.Body.Content.HorizontalSearchTab.HomeTabBodyVM;
 using VSPaintMVVM.Views.Windows;
 
 namespace VSPaintMVVM.Views.Parts.Body.Content.HSearchTab.HomeCardBody;

@@ -1,0 +1,6 @@
+namespace VSPaintMVVM.ViewModels.Parts
+{
+    public class SizeGrading : ViewModelBase
+    {
+    }
+}

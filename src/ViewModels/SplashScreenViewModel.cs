@@ -1,0 +1,9 @@
+namespace VSPaintMVVM.ViewModels
+{
+    /// <summary>
+    /// The splash binds nothing.
+    /// </summary>
+    public class SplashScreenViewModel : ViewModelBase
+    {
+    }
+}

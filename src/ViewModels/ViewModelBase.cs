@@ -1,0 +1,8 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace VSPaintMVVM.ViewModels
+{
+    public class ViewModelBase : ObservableObject
+    {
+    }
+}

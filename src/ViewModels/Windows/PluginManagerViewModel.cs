@@ -1,0 +1,6 @@
+namespace VSPaintMVVM.ViewModels.Windows
+{
+    public class PluginManagerViewModel : ViewModelBase
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Avalonia.Controls;
+
+namespace VSPaintMVVM.Views.Windows
+{
+    public partial class VanillaWarband : Window
+    {
+        public VanillaWarband()
+        {
+            InitializeComponent();
+        }
+    }
+}
