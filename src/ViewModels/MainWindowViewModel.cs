@@ -60,8 +60,9 @@ namespace VSPaintMVVM.ViewModels
             IsPresetDropDownOpen = _firstStart && PresetListEnabled;
         }
 
-        public string DataFolder { get; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "VSPaint");
+        public string DataFolder { get; } = Path.Combine(
+            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify),
+            "VSPaint");
 
         private string PresetsFolder => Path.Combine(DataFolder, "Presets");
         private string BuildFolder => Path.Combine(DataFolder, "Build");

@@ -48,7 +48,9 @@ namespace VSPaintMVVM.Views
         }
 
         /// <summary>
-        /// On the first start the intro window opens over the main window once it shows.
+        /// On the first start the intro window opens once the main window shows. It shows itself, as
+        /// its visibility is bound to IsWelcomeWindowVisible, and its activation coroutine keeps it
+        /// over the main window.
         /// </summary>
         protected override void OnOpened(EventArgs e)
         {
@@ -58,7 +60,6 @@ namespace VSPaintMVVM.Views
             var introContext = new IntroductionWindowViewModel();
             var intro = (Window)new ViewLocator().Build(introContext)!;
             intro.DataContext = introContext;
-            intro.Show(this);
             introContext.StartWindowActivationAttemptingCoroutine(intro);
         }
 
