@@ -22,6 +22,7 @@ namespace VSPaintMVVM.ViewModels
     {
         private const string DefaultDlcUrl = "https://vspaint.example/dlc.zip";
         private readonly bool _firstStart;
+        private bool _autoBuild;
 
         [ObservableProperty]
         [NotifyPropertyChangedFor(nameof(PresetListEnabled), nameof(FilteredPresets))]
@@ -80,12 +81,8 @@ namespace VSPaintMVVM.ViewModels
         /// <summary>
         /// The selected preset's files, relative to the preset's folder.
         /// </summary>
-        public IEnumerable<string> ContentFiles => SelectedPreset is null
-            ? []
-            : Directory.GetFiles(Path.Combine(PresetsFolder, SelectedPreset), "*", SearchOption.AllDirectories)
-                .Select(file => Path.GetRelativePath(Path.Combine(PresetsFolder, SelectedPreset), file));
+        public IEnumerable<string> ContentFiles => SelectedPreset is null ? [] : PresetFiles(SelectedPreset);
 
-        public bool AutoBuild { get; private set; }
         public bool FirstLaunchInitializationOccured { get; set; }
 
         /// <summary>
@@ -101,6 +98,12 @@ namespace VSPaintMVVM.ViewModels
             : IsContentListVisible ? () => IsContentListVisible = false
             : null;
 
+        private IEnumerable<string> PresetFiles(string preset)
+        {
+            var folder = Path.Combine(PresetsFolder, preset);
+            return Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Select(file => Path.GetRelativePath(folder, file));
+        }
+
         private void LoadPresets()
         {
             var selected = SelectedPreset;
@@ -112,7 +115,7 @@ namespace VSPaintMVVM.ViewModels
 
         partial void OnSelectedPresetChanged(string? value)
         {
-            if (AutoBuild && value is not null)
+            if (_autoBuild && value is not null)
                 Build();
         }
 
@@ -129,24 +132,23 @@ namespace VSPaintMVVM.ViewModels
                 return;
             }
 
-            var source = Path.Combine(PresetsFolder, SelectedPreset);
             if (Directory.Exists(BuildFolder))
                 Directory.Delete(BuildFolder, true);
             Directory.CreateDirectory(BuildFolder);
-            var files = Directory.GetFiles(source, "*", SearchOption.AllDirectories);
+            var files = PresetFiles(SelectedPreset).ToList();
             foreach (var file in files)
             {
-                var target = Path.Combine(BuildFolder, Path.GetRelativePath(source, file));
+                var target = Path.Combine(BuildFolder, file);
                 Directory.CreateDirectory(Path.GetDirectoryName(target)!);
-                File.Copy(file, target);
+                File.Copy(Path.Combine(PresetsFolder, SelectedPreset, file), target);
             }
-            Footer.Status = $"Built {files.Length} files from {SelectedPreset}.";
+            Footer.Status = $"Built {files.Count} files from {SelectedPreset}.";
         }
 
         public void OnAutoBuildPody(object? sender, RoutedEventArgs e)
         {
-            AutoBuild = !AutoBuild;
-            if (!AutoBuild)
+            _autoBuild = !_autoBuild;
+            if (!_autoBuild)
             {
                 Footer.Status = "Auto build off.";
                 return;
