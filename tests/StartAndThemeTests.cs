@@ -33,7 +33,7 @@ public class StartAndThemeTests : LauncherTest
     }
 
     [AvaloniaFact]
-    public void Themes_TopLevelMenuOpensBelow_SubItemsToTheRight_ActionButtonsWearTheCodeBuiltTheme()
+    public void Themes_TopLevelMenuOpensBelow_SubItemsToTheRight_ActionButtonsAndSlidersWearTheirs()
     {
         FinishFirstLaunch();
         var (window, _) = OpenMainWindow();
@@ -48,6 +48,8 @@ public class StartAndThemeTests : LauncherTest
 
         var build = window.HorizontalSearchMenuButton.Items.OfType<Button>().First();
         Assert.Same(Application.Current!.FindResource("ActionButtonTheme"), build.Theme);
+        Assert.Same(Application.Current.FindResource("HoriSlider"), window.VerticalSlider.Theme);
+        Assert.Single(window.VerticalSlider.GetVisualDescendants().OfType<Thumb>());
         window.Close();
     }
 }
