@@ -117,6 +117,13 @@ public class IntroWindowTests : LauncherTest
         Assert.True(FirstLaunchDone());
         intro.Close();
         window.Close();
+
+        // Without the main window's context, Get DLC has nowhere to download to and does nothing.
+        window.DataContext = null;
+        var lone = (FirstStartIntroWindow)new ViewLocator().Build(new IntroductionWindowViewModel())!;
+        Click(lone.GetDlcButton);
+        Assert.True(lone.GetDlcButton.IsEnabled && lone.OkButton.IsVisible);
+        lone.Close();
     }
 
     [AvaloniaFact]

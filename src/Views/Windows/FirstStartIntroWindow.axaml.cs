@@ -79,7 +79,8 @@ namespace VSPaintMVVM.Views.Windows
         
         private void GetDlcButton_OnClick(object? sender, RoutedEventArgs e)
         {
-            if (MainWindowLauncherViewModel.ContextMainWindow.FirstLaunchInitializationOccured)
+            var mainWindow = MainWindowLauncherViewModel.ContextMainWindow;
+            if (mainWindow is null || mainWindow.FirstLaunchInitializationOccured)
                 return;
             
             // Hiding OK keeps the first-launch initialization in CloseButtonWindow from being
@@ -87,7 +88,7 @@ namespace VSPaintMVVM.Views.Windows
             GetDlcButton.IsEnabled = false;
             OkButton.IsEnabled = false;
             OkButton.IsVisible = false;
-            Task.Run(MainWindowLauncherViewModel.ContextMainWindow.BackgroundUpgradeProcesses);
+            Task.Run(mainWindow.BackgroundUpgradeProcesses);
         }
 
         private void VSPaintHomepage_OnClick(object? sender, RoutedEventArgs e)
