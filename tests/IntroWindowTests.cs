@@ -74,12 +74,12 @@ public class IntroWindowTests : LauncherTest
     {
         var (window, _, intro) = Start();
         ButtonOf(intro!, "Next").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-        Assert.False(intro!.IntroViewFirstPa.IsVisible || intro.IntroViewFirstPa.IsEnabled);
-        Assert.True(intro.IntroViewSecondPa.IsVisible && intro.IntroViewSecondPa.IsEnabled);
+        Assert.False(intro!.IntroViewFirstPage.IsVisible || intro.IntroViewFirstPage.IsEnabled);
+        Assert.True(intro.IntroViewSecondPage.IsVisible && intro.IntroViewSecondPage.IsEnabled);
 
         ButtonOf(intro, "Back").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-        Assert.True(intro.IntroViewFirstPa.IsVisible && intro.IntroViewFirstPa.IsEnabled);
-        Assert.False(intro.IntroViewSecondPa.IsVisible || intro.IntroViewSecondPa.IsEnabled);
+        Assert.True(intro.IntroViewFirstPage.IsVisible && intro.IntroViewFirstPage.IsEnabled);
+        Assert.False(intro.IntroViewSecondPage.IsVisible || intro.IntroViewSecondPage.IsEnabled);
         intro.Close();
         window.Close();
     }

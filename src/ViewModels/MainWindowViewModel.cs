@@ -145,7 +145,7 @@ namespace VSPaintMVVM.ViewModels
             Footer.Status = $"Built {files.Count} files from {SelectedPreset}.";
         }
 
-        public void OnAutoBuildPody(object? sender, RoutedEventArgs e)
+        public void OnAutoBuildToggle(object? sender, RoutedEventArgs e)
         {
             _autoBuild = !_autoBuild;
             if (!_autoBuild)

@@ -74,7 +74,7 @@ namespace VSPaintMVVM.Views
             #nullable enable
             IInputElement? element = FocusManager?.GetFocusedElement();
             #nullable disable
-            if (element == null && _needsFocus || ReferenceEquals(element, GetPreviewSizeTopLevel(VerticalSlider)) || 
+            if (element == null && _needsFocus || ReferenceEquals(element, GetFirstTopLevel(VerticalSlider)) || 
                 ReferenceEquals(element, HorizontalSlider))
             {
                 HorizontalSearchDLCView.SearchBarTextBox.ActivateAvaloniaTextBox();
@@ -101,7 +101,7 @@ namespace VSPaintMVVM.Views
         }
 
         // Helper method to find the first TopLevel ancestor
-        private static TopLevel GetPreviewSizeTopLevel(Control visual)
+        private static TopLevel GetFirstTopLevel(Control visual)
         {
             for (Visual currentVisual = visual; currentVisual != null; currentVisual = currentVisual.GetVisualParent())
             {
@@ -111,9 +111,9 @@ namespace VSPaintMVVM.Views
             return null;
         }
 
-        private void AutoBuildPody_OnClick(object? sender, RoutedEventArgs e)
+        private void AutoBuildToggle_OnClick(object? sender, RoutedEventArgs e)
         {
-            MainWindowLauncherViewModel.ContextMainWindow?.OnAutoBuildPody(sender, e);
+            MainWindowLauncherViewModel.ContextMainWindow?.OnAutoBuildToggle(sender, e);
         }
 
         private void GetDLCButton_OnClick(object? sender, RoutedEventArgs e)

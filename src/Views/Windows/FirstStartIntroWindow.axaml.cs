@@ -39,18 +39,18 @@ namespace VSPaintMVVM.Views.Windows
         /// </summary>
         private void SecondViewButton_OnClick(object? sender, RoutedEventArgs e)
         {
-            IntroViewFirstPa.IsVisible = false;
-            IntroViewFirstPa.IsEnabled = false;
-            IntroViewSecondPa.IsVisible = true;
-            IntroViewSecondPa.IsEnabled = true;
+            IntroViewFirstPage.IsVisible = false;
+            IntroViewFirstPage.IsEnabled = false;
+            IntroViewSecondPage.IsVisible = true;
+            IntroViewSecondPage.IsEnabled = true;
         }
 
         private void FirstViewButton_OnClick(object? sender, RoutedEventArgs e)
         {
-            IntroViewSecondPa.IsVisible = false;
-            IntroViewSecondPa.IsEnabled = false;
-            IntroViewFirstPa.IsVisible = true;
-            IntroViewFirstPa.IsEnabled = true;
+            IntroViewSecondPage.IsVisible = false;
+            IntroViewSecondPage.IsEnabled = false;
+            IntroViewFirstPage.IsVisible = true;
+            IntroViewFirstPage.IsEnabled = true;
         }
 
         private void OkButton_OnClick(object? sender, RoutedEventArgs e)
