@@ -8,7 +8,6 @@ using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
-using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
 
@@ -62,7 +61,7 @@ namespace VSPaintMVVM
 
                 var popupBorder = new Border();
                 popup.Child = popupBorder;
-                popupBorder.SetValue(Border.BackgroundProperty, (IBrush)new ImmutableSolidColorBrush(0xFF301934u), BindingPriority.Template);
+                popupBorder.SetValue(Border.BackgroundProperty, new ImmutableSolidColorBrush(0xFF301934u), BindingPriority.Template);
                 popupBorder.SetValue(Layoutable.MaxWidthProperty, 200d, BindingPriority.Template);
                 popupBorder[!Layoutable.MinHeightProperty] = new DynamicResourceExtension("MenuFlyoutThemeMinHeight");
                 popupBorder.SetValue(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Left, BindingPriority.Template);
